@@ -1,5 +1,4 @@
-// The start: plays the Unity engine's part. Scenes builds the menu and game scenes as the editor
-// would; Main plays one game, handing the server's messages in through Connection.Last.
+// The start, in the engine's and the server's place: Scenes builds the scenes, Main plays one game.
 using System.Linq;
 using PlayerIOClient;
 using UnityEngine;

@@ -101,12 +101,16 @@ public class PlayerIOController : MonoBehaviour
 	void _conn_OnMessage(object sender, Message e)
 	{
 		//Если пришло сообщение о передвижении игрока, то добавляем его в список
-		mess.Add (e);
+		lock (mess)
+			mess.Add (e);
 	}
 
 	void FixedUpdate ()
 	{
-		foreach (Message m in mess) {
+		Message[] list;
+		lock (mess)
+			list = mess.ToArray ();
+		foreach (Message m in list) {
 			//Сообщение состоит из типа и данных
 			//Типы: ping, shoot, pos, PlayerLeft, death, stats
 			switch (m.Type) {
@@ -166,7 +170,8 @@ public class PlayerIOController : MonoBehaviour
 		}
 
 		//Выполнив все свои задачи, обходимся от сообщений
-		mess.Clear ();
+		lock (mess)
+			mess.RemoveRange (0, list.Length);
 	}
 
 	//Когда в нас попали, зажигаем экран и выключаем спустя 0.1 секунду

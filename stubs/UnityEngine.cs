@@ -41,9 +41,7 @@ namespace UnityEngine
 
 		public static void Destroy (Object obj)
 		{
-			GameObject g = (GameObject)obj;
-			g.SetActive (false);
-			scene.Remove (g);
+			scene.Remove ((GameObject)obj);
 		}
 
 		internal static object Call (MonoBehaviour b, string method)
@@ -174,15 +172,7 @@ namespace UnityEngine
 
 	public record struct Color (float r, float g, float b);
 
-	public class WaitForSeconds
-	{
-		public float seconds;
-
-		public WaitForSeconds (float seconds)
-		{
-			this.seconds = seconds;
-		}
-	}
+	public record WaitForSeconds (float seconds);
 
 	public class HeaderAttribute : Attribute
 	{

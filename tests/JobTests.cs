@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using PlayerIOClient;
 using UnityEngine;
 using UnityEngine.UI;
@@ -119,9 +120,17 @@ public class JobTests
 		io.stats_name.text = "old";
 		io.Stats ();
 		Assert.Equal (("stats", ""), (c.Sent [0].Type, io.stats_name.text));
-		c.Receive (Message.Create ("stats", "Viper", 3, 1));
-		Frame (0.1f);
-		Assert.Equal (("\nViper", "\nkills: 3   death: 1"), (io.stats_name.text, io.stats_date.text));
+		Thread server = new Thread (() => {
+			for (int i = 0; i < 5000; i++) {
+				c.Receive (Message.Create ("stats", "Viper", 3, 1));
+				Thread.SpinWait (100);
+			}
+		});
+		server.Start ();
+		while (server.IsAlive)
+			Frame (0f);
+		Frame (0f);
+		Assert.Equal ((5000, 5000), (io.stats_name.text.Split ("\nViper").Length - 1, io.stats_date.text.Split ("\nkills: 3   death: 1").Length - 1));
 		io.gameObject.SetActive (false);
 		Assert.False (c.Connected);
 	}
