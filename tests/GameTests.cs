@@ -10,7 +10,7 @@ using static UnityEngine.Object;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
 	PlayerIOController io;
 	PlayerController pc;
